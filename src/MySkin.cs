@@ -1,0 +1,27 @@
+public enum EInputType
+{
+	Auto,
+	Mouse,
+	Touch,
+	InputManager
+}
+public enum EScrollType
+{
+	Hidden,
+	Scroll,
+	Auto
+}
+enum InteractionState
+{
+	Normal = 0,
+	Hover = 1
+}
+enum Axis
+{
+	/// <summary>
+	/// Null is the default value of an unset Axis.
+	/// </summary>
+	Null,
+	Horizontal,
+	Vertical
+}
