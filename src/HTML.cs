@@ -5,6 +5,7 @@ using System.IO;
 using System.Xml.Linq;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public partial class HTML
 {
@@ -324,6 +325,11 @@ public partial class HTML
             htmlElement = new HTMLElementSelect();
         }
 
+        if (element.Name.LocalName.ToLower() == "scroll")
+        {
+            htmlElement = new HTMLElementScrollView();
+        }
+
         foreach (XAttribute item in element.Attributes())
         {
             switch (item.Name.LocalName.ToLower())
@@ -624,17 +630,9 @@ public partial class HTML
 
         if (element.Name == "code")
         {
-            try
-            {
-                element = new XElement(XName.Get("code"));
-                element = XElement.Parse(element.InnerXml());
-            }
-
-            catch { }
-
-            // A code element keeps its inner markup as its Value, and its children are not built
-            // as elements.
-            htmlElement.Value = element.InnerXml().Trim();
+            // A code element keeps its inner markup as its Value, with &lt; and &gt; turned back
+            // for display, and its children are not built as elements.
+            htmlElement.Value = Util.DecodeHtml(element.InnerXml().Trim());
 
             int childrenCount = element.Elements().Count();
 
@@ -1805,6 +1803,423 @@ public partial class HTML
             // affect both. It is used for the dragRect size.
             htmlElement.styleAux = htmlElement.Style;
             htmlElement.backgroundColorAux = htmlElement.BackgroundColor;
+        }
+    }
+
+    /// <summary>
+    /// Writes one property list into the GUIStyle given and into the element's fields for that
+    /// state: Normal writes the plain fields, Hover their Hover twins. Fields that have no Hover
+    /// twin (position, top, left, background image, cursor, overflow) are written for Normal only.
+    /// </summary>
+    internal void setStyles(List<CSSProperty> list, HTMLElement htmlElement, GUIStyle style, InteractionState state)
+    {
+        bool normal = state == InteractionState.Normal;
+
+        // The list itself is kept, so the inner text can read its parent's text-align from it.
+        if (normal)
+        {
+            htmlElement.attrsAux = list;
+        }
+
+        else
+        {
+            htmlElement.attrsHoverAux = list;
+        }
+
+        foreach (CSSProperty property in list)
+        {
+            string value = property.Value.Trim();
+            float pixels = 0;
+
+            switch (property.Name)
+            {
+                case "width":
+                case "height":
+                    {
+                        bool isWidth = property.Name == "width";
+
+                        // A percentage is that share of the parent's size, and 100% also
+                        // stretches. For example, 50% of a parent 400 wide gives 200.
+                        if (value.EndsWith("%"))
+                        {
+                            if (htmlElement.Parent == null || !TryParsePixels(value.TrimEnd('%'), out pixels))
+                            {
+                                continue;
+                            }
+
+                            pixels = (isWidth ? htmlElement.Parent.Width : htmlElement.Parent.Height) * pixels / 100f;
+
+                            if (value == "100%")
+                            {
+                                if (isWidth && normal)
+                                {
+                                    htmlElement.stretchWidth = true;
+                                }
+
+                                else if (isWidth)
+                                {
+                                    htmlElement.stretchWidthHover = true;
+                                }
+
+                                else if (normal)
+                                {
+                                    htmlElement.stretchHeight = true;
+                                }
+
+                                else
+                                {
+                                    htmlElement.stretchHeightHover = true;
+                                }
+                            }
+                        }
+
+                        else if (!TryParsePixels(value, out pixels))
+                        {
+                            continue;
+                        }
+
+                        if (isWidth)
+                        {
+                            style.fixedWidth = pixels;
+                        }
+
+                        else
+                        {
+                            style.fixedHeight = pixels;
+                        }
+
+                        if (isWidth && normal)
+                        {
+                            htmlElement.Width = pixels;
+                        }
+
+                        else if (normal)
+                        {
+                            htmlElement.Height = pixels;
+                        }
+                    }
+                    break;
+
+                case "min-width":
+                case "max-width":
+                case "min-height":
+                case "max-height":
+                    {
+                        if (!TryParsePixels(value, out pixels))
+                        {
+                            continue;
+                        }
+
+                        // ApplyStyles applies these limits afterwards.
+                        switch (property.Name + (normal ? "" : ":hover"))
+                        {
+                            case "min-width":
+                                htmlElement.minWidth = (int)pixels;
+                                break;
+
+                            case "max-width":
+                                htmlElement.maxWidth = (int)pixels;
+                                break;
+
+                            case "min-height":
+                                htmlElement.minHeight = (int)pixels;
+                                break;
+
+                            case "max-height":
+                                htmlElement.maxHeight = (int)pixels;
+                                break;
+
+                            case "min-width:hover":
+                                htmlElement.minWidthHover = (int)pixels;
+                                break;
+
+                            case "max-width:hover":
+                                htmlElement.maxWidthHover = (int)pixels;
+                                break;
+
+                            case "min-height:hover":
+                                htmlElement.minHeightHover = (int)pixels;
+                                break;
+
+                            case "max-height:hover":
+                                htmlElement.maxHeightHover = (int)pixels;
+                                break;
+                        }
+                    }
+                    break;
+
+                case "position":
+                    {
+                        if (normal && value == "absolute")
+                        {
+                            htmlElement.positionAbsolute = true;
+                        }
+                    }
+                    break;
+
+                case "top":
+                case "left":
+                    {
+                        if (!normal || !TryParsePixels(value, out pixels))
+                        {
+                            continue;
+                        }
+
+                        if (property.Name == "top")
+                        {
+                            htmlElement.Top = (int)pixels;
+                        }
+
+                        else
+                        {
+                            htmlElement.Left = (int)pixels;
+                        }
+                    }
+                    break;
+
+                case "color":
+                    {
+                        Color color = Util.HexToColor(value);
+
+                        style.normal.textColor = color;
+
+                        if (normal)
+                        {
+                            htmlElement.color = color;
+                        }
+
+                        else
+                        {
+                            htmlElement.hoverColor = color;
+                        }
+                    }
+                    break;
+
+                case "background-color":
+                    {
+                        if (normal)
+                        {
+                            htmlElement.BackgroundColor = Util.HexToColor(value);
+                        }
+
+                        else
+                        {
+                            htmlElement.BackgroundColorHover = Util.HexToColor(value);
+                        }
+                    }
+                    break;
+
+                case "background-image":
+                    {
+                        Texture2D image = LoadTexture(value);
+
+                        if (image == null)
+                        {
+                            continue;
+                        }
+
+                        style.normal.background = image;
+
+                        if (normal)
+                        {
+                            htmlElement.BackgroundImage = image;
+                        }
+                    }
+                    break;
+
+                case "font-size":
+                    {
+                        if (TryParsePixels(value, out pixels))
+                        {
+                            style.fontSize = (int)pixels;
+                        }
+                    }
+                    break;
+
+                // Italic and bold add to each other, so both give BoldAndItalic.
+                case "font-style":
+                    {
+                        if (value == "italic")
+                        {
+                            style.fontStyle = style.fontStyle == FontStyle.Bold || style.fontStyle == FontStyle.BoldAndItalic ? FontStyle.BoldAndItalic : FontStyle.Italic;
+                        }
+                    }
+                    break;
+
+                case "font-weight":
+                    {
+                        if (value == "bold")
+                        {
+                            style.fontStyle = style.fontStyle == FontStyle.Italic || style.fontStyle == FontStyle.BoldAndItalic ? FontStyle.BoldAndItalic : FontStyle.Bold;
+                        }
+                    }
+                    break;
+
+                case "font-family":
+                    {
+                        Font font = (Font)Resources.Load(value.Trim('"', '\''), typeof(Font));
+
+                        if (font != null)
+                        {
+                            style.font = font;
+                        }
+                    }
+                    break;
+
+                case "text-align":
+                    style.alignment = Util.AligmentPosition(value);
+                    break;
+
+                case "margin":
+                case "margin-top":
+                case "margin-right":
+                case "margin-bottom":
+                case "margin-left":
+                case "padding":
+                case "padding-top":
+                case "padding-right":
+                case "padding-bottom":
+                case "padding-left":
+                    SetOffset(property.Name.StartsWith("margin") ? style.margin : style.padding, property.Name, value);
+                    break;
+
+                case "cursor":
+                    {
+                        if (normal)
+                        {
+                            htmlElement.Cursor = LoadTexture(value);
+                        }
+                    }
+                    break;
+
+                case "overflow":
+                case "overflow-x":
+                case "overflow-y":
+                    {
+                        HTMLElementScrollView scrollView = htmlElement as HTMLElementScrollView;
+
+                        if (!normal || scrollView == null)
+                        {
+                            continue;
+                        }
+
+                        // Only scroll shows its bar at once; auto decides while drawing.
+                        EScrollType scrollType = value == "scroll" ? EScrollType.Scroll : value == "auto" ? EScrollType.Auto : EScrollType.Hidden;
+
+                        if (property.Name != "overflow-y")
+                        {
+                            scrollView.scrollTypeX = scrollType;
+                            scrollView.enableScrollX = scrollType == EScrollType.Scroll;
+                        }
+
+                        if (property.Name != "overflow-x")
+                        {
+                            scrollView.scrollTypeY = scrollType;
+                            scrollView.enableScrollY = scrollType == EScrollType.Scroll;
+                        }
+                    }
+                    break;
+            }
+        }
+
+        // Opacity is the background colour's alpha, so it is set once that colour is known.
+        CSSProperty opacity = list.FirstOrDefault(n => n.Name == "opacity");
+        float alpha;
+
+        if (opacity != null && float.TryParse(opacity.Value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out alpha))
+        {
+            if (normal)
+            {
+                htmlElement.backgroundColor.a = alpha;
+            }
+
+            else
+            {
+                htmlElement.backgroundColorHover.a = alpha;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Reads "120px" or "120" as 120.
+    /// </summary>
+    private static bool TryParsePixels(string value, out float pixels)
+    {
+        return float.TryParse(value.Trim().Replace("px", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out pixels);
+    }
+
+    /// <summary>
+    /// Loads a texture from Resources the way the img src attribute does: url(...), quotes and
+    /// everything from the first dot on are dropped. For example, url('ui/bg.png') loads "ui/bg".
+    /// </summary>
+    private static Texture2D LoadTexture(string value)
+    {
+        string path = value.Replace("url(", "").Replace(")", "").Trim().Trim('"', '\'');
+
+        if (string.IsNullOrEmpty(path))
+        {
+            return null;
+        }
+
+        return (Texture2D)Resources.Load(path.Split(new[] { '.' })[0], typeof(Texture2D));
+    }
+
+    /// <summary>
+    /// Writes margin or padding: a shorthand of one to four values in the order top, right,
+    /// bottom, left, as in CSS, or one side by name. For example, "4px 8px" gives 4 above and
+    /// below and 8 at the sides.
+    /// </summary>
+    private static void SetOffset(RectOffset offset, string name, string value)
+    {
+        List<int> sizes = new List<int>();
+
+        foreach (string part in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            float pixels;
+
+            if (!TryParsePixels(part, out pixels))
+            {
+                return;
+            }
+
+            sizes.Add((int)pixels);
+        }
+
+        if (sizes.Count == 0 || sizes.Count > 4)
+        {
+            return;
+        }
+
+        // A missing right repeats top, a missing bottom repeats top, a missing left repeats right.
+        int top = sizes[0];
+        int right = sizes.Count > 1 ? sizes[1] : top;
+        int bottom = sizes.Count > 2 ? sizes[2] : top;
+        int left = sizes.Count > 3 ? sizes[3] : right;
+
+        switch (name.Substring(name.IndexOf('-') + 1))
+        {
+            case "top":
+                offset.top = top;
+                break;
+
+            case "right":
+                offset.right = top;
+                break;
+
+            case "bottom":
+                offset.bottom = top;
+                break;
+
+            case "left":
+                offset.left = top;
+                break;
+
+            default:
+                offset.top = top;
+                offset.right = right;
+                offset.bottom = bottom;
+                offset.left = left;
+                break;
         }
     }
 

@@ -53,8 +53,8 @@ public class HTMLElement
 
     public bool enableScrollX;
     public bool enableScrollY;
-    public EScrollType scrollTypeX = EScrollType.scroll;
-    public EScrollType scrollTypeY = EScrollType.scroll;
+    public EScrollType scrollTypeX = EScrollType.Scroll;
+    public EScrollType scrollTypeY = EScrollType.Scroll;
     public Vector2 scrollPosition = new Vector2(0f, 0f);
     public Vector2 contentSize = new Vector2(-1f, -1f);
     public GUIStyle Style_Horizontal;

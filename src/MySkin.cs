@@ -25,3 +25,12 @@ enum Axis
 	Horizontal,
 	Vertical
 }
+/// <summary>
+/// The tag bytes that HTMLElement.Tag hands out.
+/// </summary>
+static class TAGS
+{
+	internal const byte BODY = 1;
+	internal const byte DIV = 5;
+	internal const byte INNERTEXT = 15;
+}

@@ -310,7 +310,7 @@ internal class Util
 	/// Passing null starts from the container itself. Absolute, draggable and BODY children keep
 	/// their own container, and their subtrees are not visited.
 	/// </summary>
-	internal static void SetContainer(HTMLElement container, HTMLElement htmlElement)
+	internal static void SetContainer(HTMLElement container, HTMLElement htmlElement = null)
 	{
 		if (htmlElement == null)
 		{
