@@ -209,8 +209,9 @@ public partial class HTML
                 Util.SetVisible(overlayAux);
                 Util.SetEnable(overlayAux);
                 // The element loses its absolute flag, so only the overlay is lifted into its own
-                // layer in the pass below.
+                // layer in the pass below, and it leaves its parent's flow for the overlay.
                 elementAux.positionAbsolute = false;
+                elementAux.parent.childs.Remove(elementAux);
                 elementAux.parent = overlayAux;
                 elementAux.zIndex = overlayAux.zIndex + 1;
                 overlayAux.backgroundColor = elementAux.backgroundColor;

@@ -30,7 +30,7 @@ public static class MyExtensionClasses{
     {
        var sb = new StringBuilder();
        foreach (var x in el.DescendantNodes().Where(x => x.NodeType.ToString() == "Text"))
-           sb.Append(x);
+           sb.Append(((XText)x).Value);
        return sb.ToString();
     }
 }

@@ -19,6 +19,7 @@ static class Pages
 
     internal static T Load<T>(string html, params string[] css) where T : GUIDesign, new()
     {
+        EngineHost.Reset();
         EngineHost.ResourceFolders.Clear();
         EngineHost.ResourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "Resources"));
         EngineHost.SetScreen(800, 600);

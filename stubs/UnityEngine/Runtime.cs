@@ -135,6 +135,7 @@ namespace UnityEngine
 		/// The pointer, origin top left.
 		/// </summary>
 		public Vector2 mousePosition;
-		public string characters = "";
+		internal Vector2 delta;
+		internal string characters = "";
 	}
 }
