@@ -56,15 +56,14 @@ static class Program
         ExampleScript script = new ExampleScript();
         script.InputType = inputType;
         EngineHost.ResourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "Resources"));
-        if (files.Count > 0)
-        {
-            script.htmlFile = new TextAsset(File.ReadAllText(files[0]));
-            script.cssFiles = files.Skip(1).Select(n => new TextAsset(File.ReadAllText(n))).ToList();
-            EngineHost.ResourceFolders.Add(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(files[0])), "Resources"));
-        }
-
         try
         {
+            if (files.Count > 0)
+            {
+                script.htmlFile = new TextAsset(File.ReadAllText(files[0]));
+                script.cssFiles = files.Skip(1).Select(n => new TextAsset(File.ReadAllText(n))).ToList();
+                EngineHost.ResourceFolders.Add(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(files[0])), "Resources"));
+            }
             script.Start();
         }
         catch (Exception e)

@@ -30,3 +30,49 @@ static class Pages
         return design;
     }
 }
+
+/// <summary>
+/// A game's script: its handlers note what they were called with.
+/// </summary>
+class Script : GUIDesign
+{
+    internal readonly List<string> Calls = new List<string>();
+
+    static string Name(object element)
+    {
+        var htmlElement = (HTMLElement)element;
+        return string.IsNullOrEmpty(htmlElement.Id) ? htmlElement.Tag : htmlElement.Id;
+    }
+
+    void Clicked(object[] args) { Calls.Add("Clicked " + Name(args[0])); }
+    void Pressed(object[] args) { Calls.Add("Pressed " + Name(args[0])); }
+    void Released(object[] args) { Calls.Add("Released " + Name(args[0])); }
+    void Changed(object[] args) { Calls.Add("Changed " + Name(args[0]) + " " + args[1] + " -> " + args[2]); }
+
+    internal static Script Load(string html, params string[] css)
+    {
+        var script = Pages.Load<Script>(html, css);
+        EngineHost.RunFrame(script);
+        return script;
+    }
+
+    /// <summary>
+    /// Moves the pointer to the middle of the element and lets hover find it.
+    /// </summary>
+    internal void Point(string id, float dx = 0, float dy = 0)
+    {
+        var rect = Find(id).Rect;
+        EngineHost.MoveMouse(rect.x + rect.width / 2 + dx, rect.y + rect.height / 2 + dy);
+        EngineHost.RunFrame(this);
+        EngineHost.RunFrame(this);
+    }
+
+    internal void Click(string id, int button = 0)
+    {
+        Point(id);
+        EngineHost.MouseDown(button);
+        EngineHost.RunFrame(this);
+        EngineHost.MouseUp(button);
+        EngineHost.RunFrame(this);
+    }
+}
