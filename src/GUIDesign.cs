@@ -205,6 +205,13 @@ public class GUIDesign : MonoBehaviour {
 
             }
 
+            // The focused control's name is looked up once, when a script asked for it.
+            if (HTMLElement.getFocusedControl == true)
+            {
+                HTMLElement.focusedControl = GUI.GetNameOfFocusedControl();
+                HTMLElement.getFocusedControl = false;
+            }
+
             // Non-draggable entries of draggableElements are drawn after the windows in ascending
             // zIndex, so the higher ones are drawn on top.
             IEnumerable<HTMLElement> dde = html.draggableElements.Where(n => n.Draggable == false).OrderBy(n => n.zIndex);

@@ -305,8 +305,8 @@ public class HTMLElement
         set
         {
             id = value;
-            // Note the flag is raised only for a null or empty id, as written.
-            if (string.IsNullOrEmpty(value))
+            // An element with an id names its control, so FocusControl can find it.
+            if (!string.IsNullOrEmpty(value))
             {
                 hasId = true;
             }
@@ -920,6 +920,9 @@ public class HTMLElement
             // styleAux.
             div.styleAux = div.Style;
             Util.SetZIndex(htmlElement, htmlElement.layer + 1);
+            // The overlay is drawn on its own, like the ones made when the page loads.
+            HTML.Current.AllElements.Add(div);
+            HTML.Current.draggableElements.Add(div);
         }
         else if (htmlElement.positionAbsolute && !htmlElement.Draggable && htmlElement.Tag == "div")
         {
@@ -978,14 +981,18 @@ public class HTMLElement
         // styleAux now refers to the same GUIStyle object as Style, not a copy.
         htmlElement.styleAux = htmlElement.Style;
 
-        // Positions past the end, including int.MaxValue, append.
-        if (position < parent.childs.Count && position != int.MaxValue)
+        // An element wrapped in an overlay stands there instead of in the parent's flow.
+        if (htmlElement.parent == null || htmlElement.parent == parent)
         {
-            parent.childs.Insert(position, htmlElement);
-        }
-        else
-        {
-            parent.childs.Add(htmlElement);
+            // Positions past the end, including int.MaxValue, append.
+            if (position < parent.childs.Count && position != int.MaxValue)
+            {
+                parent.childs.Insert(position, htmlElement);
+            }
+            else
+            {
+                parent.childs.Add(htmlElement);
+            }
         }
         // Children other than innertext are re-added as children of this element to register them;
         // copied first because AddChild inserts into the same list. The array is sized to all

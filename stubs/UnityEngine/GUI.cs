@@ -186,6 +186,7 @@ namespace UnityEngine
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
 		{
 			Rect rect = Layout.Control("Button", text, style);
+			Layout.Focus(false);
 			return Layout.Takes(EventType.MouseUp, rect);
 		}
 
@@ -215,6 +216,7 @@ namespace UnityEngine
 		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options)
 		{
 			Rect rect = Layout.Place(text, style);
+			Layout.Focus(false);
 			if (Layout.Takes(EventType.MouseDown, rect))
 			{
 				value = !value;

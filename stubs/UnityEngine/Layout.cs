@@ -68,6 +68,7 @@ namespace UnityEngine
 			groups.Clear();
 			groups.Push(new Group { area = true, width = Screen.width, height = Screen.height, availableWidth = Screen.width, availableHeight = Screen.height });
 			controlId = 0;
+			GUI.nextControlName = null;
 			scrollCount = 0;
 			used = false;
 			currentWindow = null;
@@ -330,19 +331,10 @@ namespace UnityEngine
 		/// </summary>
 		internal static string Text(string kind, string text, int maxLength, GUIStyle style)
 		{
-			int id = controlId++;
-			string name = GUI.nextControlName;
-			GUI.nextControlName = null;
 			text = text ?? "";
 			Rect rect = Place(text, style);
-			if (Takes(EventType.MouseDown, rect) || (name != null && name == GUI.focusName))
+			if (Focus(Takes(EventType.MouseDown, rect)) == GUI.keyboardControl)
 			{
-				GUI.keyboardControl = id;
-				GUI.focusName = null;
-			}
-			if (GUI.keyboardControl == id)
-			{
-				GUI.keyboardControlName = name ?? "";
 				Event e = Event.current;
 				if (e.type == EventType.KeyDown && GUI.enabled)
 				{
@@ -364,14 +356,35 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// Gives the next control its id and the name SetNextControlName gave it. It takes keyboard
+		/// focus when a text field is clicked, or when FocusControl asked for its name.
+		/// </summary>
+		internal static int Focus(bool clicked)
+		{
+			int id = controlId++;
+			string name = GUI.nextControlName;
+			GUI.nextControlName = null;
+			if (clicked || (name != null && name == GUI.focusName))
+			{
+				GUI.keyboardControl = id;
+				GUI.focusName = null;
+			}
+			if (GUI.keyboardControl == id)
+			{
+				GUI.keyboardControlName = name ?? "";
+			}
+			return id;
+		}
+
+		/// <summary>
 		/// Takes the value under the pointer on a mouse-down inside the slider, and on a drag that
 		/// began there; start is the value at its left or top.
 		/// </summary>
 		internal static float Slider(string kind, float value, float start, float end, GUIStyle style, bool horizontal)
 		{
-			int id = controlId++;
 			Rect rect = Place("", style);
 			Event e = Event.current;
+			int id = Focus(false);
 			if (Takes(EventType.MouseDown, rect))
 			{
 				hotControl = id;
