@@ -692,9 +692,9 @@ public partial class HTML
                         htmlElementChild.ClearChild();
                         string textAux = new string(child.InnerText().Where(x => (x != '\n' && x != '\r' && x != '\t')).ToArray()).Trim();
 
-                        // p and a keep their text directly. Other leaves get an inner-text child
-                        // as well, unless the current parent is an a.
-                        if (htmlElementChild.tag == "p" || htmlElementChild.tag == "a")
+                        // p and a keep their text directly, and code draws its own Value. Other
+                        // leaves get an inner-text child as well, unless the current parent is an a.
+                        if (htmlElementChild.tag == "p" || htmlElementChild.tag == "a" || htmlElementChild.tag == "code")
                         {
                             htmlElementChild.Text = textAux;
                         }

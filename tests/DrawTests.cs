@@ -33,7 +33,7 @@ public class DrawTests
         {
             "Label Cell", "Label Two & more", "Label Text", "Image 32x16", "Label ", "Label One", "Label First",
             "Button Link", "Button Press", "TextField abc", "TextArea long", "Toggle checked ", "Toggle unchecked Check",
-            "HorizontalSlider 3", "VerticalSlider 0", "ScrollView 0,0", "Label in", "Label <b>", "Label <b>",
+            "HorizontalSlider 3", "VerticalSlider 0", "ScrollView 0,0", "Label in", "Label <b>",
             "Texture 800x600", "Label Abs"
         }, EngineHost.Record.Select(n => n.Kind + " " + n.Text));
 
