@@ -19,7 +19,6 @@ namespace UnityEngine
 			public float availableWidth, availableHeight;
 			public float cursor, extentWidth, extentHeight;
 			public GUIStyle style;
-			public Window window;
 			public int scrollId = -1;
 		}
 
@@ -91,11 +90,11 @@ namespace UnityEngine
 			{
 				currentWindow = window;
 				groups.Push(NewArea(window.rect, window.style, Top));
-				Top.window = window;
 				Record("Window", window.rect, window.id.ToString());
 				window.func(window.id);
 				Group group = groups.Pop();
-				window.content = new Vector2(group.extentWidth + Padding(window.style).left + Padding(window.style).right, group.extentHeight + Padding(window.style).top + Padding(window.style).bottom);
+				RectOffset padding = Padding(window.style);
+				window.content = new Vector2(group.extentWidth + padding.left + padding.right, group.extentHeight + padding.top + padding.bottom);
 				currentWindow = null;
 			}
 			if (Event.current.type == EventType.MouseUp)
