@@ -158,8 +158,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Runs one frame as the engine does: Update, then OnGUI for Layout, for each pending input
-		/// event, then Layout and Repaint; each OnGUI is followed by the registered windows. Frames
-		/// are paced 25 ms apart.
+		/// event, then Layout and Repaint; each OnGUI is followed by the registered windows. Each
+		/// frame starts at least 25 ms after the previous one's last OnGUI.
 		/// </summary>
 		public static void RunFrame(MonoBehaviour behaviour)
 		{
@@ -168,7 +168,6 @@ namespace UnityEngine
 			{
 				Thread.Sleep(wait);
 			}
-			lastFrame = DateTime.Now;
 			Call(behaviour, "Update");
 			List<Event> events = new List<Event> { new Event { type = EventType.Layout } };
 			events.AddRange(pending);
@@ -183,6 +182,7 @@ namespace UnityEngine
 				Call(behaviour, "OnGUI");
 				Layout.RunWindows();
 			}
+			lastFrame = DateTime.Now;
 			Input.mouseButtonsDown.Clear();
 			Input.buttonsDown.Clear();
 			Input.touches.Clear();
