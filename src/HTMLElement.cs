@@ -981,8 +981,9 @@ public class HTMLElement
         // styleAux now refers to the same GUIStyle object as Style, not a copy.
         htmlElement.styleAux = htmlElement.Style;
 
-        // An element wrapped in an overlay stands there instead of in the parent's flow.
-        if (htmlElement.parent == null || htmlElement.parent == parent)
+        // An element wrapped in an overlay stands there instead of in the parent's flow, and an
+        // element the list already holds keeps its place.
+        if ((htmlElement.parent == null || htmlElement.parent == parent) && !parent.childs.Contains(htmlElement))
         {
             // Positions past the end, including int.MaxValue, append.
             if (position < parent.childs.Count && position != int.MaxValue)
@@ -995,8 +996,9 @@ public class HTMLElement
             }
         }
         // Children other than innertext are re-added as children of this element to register them;
-        // copied first because AddChild inserts into the same list. The array is sized to all
-        // children, so a trailing null slot reaches AddChild and is skipped there.
+        // each keeps its place in the list, which is copied first because AddChild may change it.
+        // The array is sized to all children, so a trailing null slot reaches AddChild and is
+        // skipped there.
         var arr = new HTMLElement[htmlElement.childs.Count];
         htmlElement.childs.FindAll(n => n.tagByte != 15).CopyTo(arr);
         foreach (var r in arr)

@@ -33,8 +33,13 @@ public class ScriptApiTests
         list.AddChild(new HTMLElement("p") { Id = "front", Text = "Front" });
         list.AddChild(new HTMLElement("p") { Id = "middle", Text = "Middle" }, 1);
         list.AddChild(new HTMLElement("p") { Id = "end", Text = "End" }, int.MaxValue);
+        var built = new HTMLElement("div") { Id = "built" };
+        built.AddChild(new HTMLElement("p") { Id = "c1", Text = "Child one" });
+        built.AddChild(new HTMLElement("p") { Id = "c2", Text = "Child two" }, int.MaxValue);
+        list.AddChild(built, int.MaxValue);
         EngineHost.RunFrame(script);
-        Assert.Equal(new[] { "Label New title", "Button Run", "Label Front", "Label Middle", "Label First", "Label ", "Label End", "TextField ", "Toggle checked " }, Drawn());
+        Assert.Equal(new[] { "Label New title", "Button Run", "Label Front", "Label Middle", "Label First", "Label ", "Label End", "Label Child one", "Label Child two", "Label ", "TextField ", "Toggle checked " }, Drawn());
+        Assert.Equal(new[] { "c1", "c2", null }, built.GetChilds().Select(n => n.Id));
         Assert.False(EngineHost.Record[1].Enabled);
         Assert.Equal(Color.red, script.Find("go").styleAux.normal.textColor);
 
@@ -42,7 +47,7 @@ public class ScriptApiTests
         Assert.Equal("front", list.FindChildByTag("p").Id);
         list.RemoveChild(list.FindChild("middle"));
         list.RemoveChild(list.FindChild("end").Index);
-        Assert.Equal(new[] { "front", "first", "second", null }, list.GetChilds().Select(n => n.Id));
+        Assert.Equal(new[] { "front", "first", "second", null, "built" }, list.GetChilds().Select(n => n.Id));
         list.ClearChild();
         EngineHost.RunFrame(script);
         Assert.DoesNotContain("Label Front", Drawn());
