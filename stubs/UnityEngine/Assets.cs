@@ -91,10 +91,6 @@ namespace UnityEngine
 
 	public class Font : Object
 	{
-		public Font(string name)
-		{
-			this.name = name;
-		}
 	}
 
 	public class TextAsset : Object
@@ -143,7 +139,7 @@ namespace UnityEngine
 				}
 				else if (systemTypeInstance == typeof(Font))
 				{
-					asset = new Font(Path.GetFileName(path));
+					asset = new Font();
 				}
 				if (asset != null)
 				{

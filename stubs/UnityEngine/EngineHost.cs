@@ -61,9 +61,7 @@ namespace UnityEngine
 		/// </summary>
 		public static void Reset()
 		{
-			Layout.windows.Clear();
-			Layout.registered.Clear();
-			Layout.record.Clear();
+			Layout.Reset();
 			GUI.keyboardControl = -1;
 			GUI.keyboardControlName = "";
 			GUI.focusName = null;

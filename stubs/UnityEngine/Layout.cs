@@ -60,6 +60,20 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// Forgets the windows, scroll views, drags and drawing.
+		/// </summary>
+		internal static void Reset()
+		{
+			windows.Clear();
+			registered.Clear();
+			scrolls.Clear();
+			record.Clear();
+			dragWindow = -1;
+			dragScroll = -1;
+			hotControl = -1;
+		}
+
+		/// <summary>
 		/// Starts one event's pass: the screen is the outermost area.
 		/// </summary>
 		internal static void BeginPass()
