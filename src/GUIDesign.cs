@@ -48,6 +48,11 @@ public class GUIDesign : MonoBehaviour {
 
     private DateTime OnGUIClearAuxTimer = DateTime.Now;
 
+    /// <summary>
+    /// Screen-filling texture behind a modal, made once
+    /// </summary>
+    private Texture2D modalTexture;
+
     #endregion
 
     public GUISkin guiSkin;
@@ -627,13 +632,15 @@ public class GUIDesign : MonoBehaviour {
 
                 break;
 
-            // This case returns at once, so its children, rect tracking and the GUI.enabled reset
-            // are skipped.
+            // This case returns at once, so its children and rect tracking are skipped; the
+            // background colour and GUI.enabled are restored first.
             case 29:
                 if (htmlElement.Image != null)
                 {
                     GUILayout.Label(htmlElement.Image, htmlElement.styleAux, htmlElement.GuiOptions.ToArray());
                 }
+                GUI.backgroundColor = guiColorBkp;
+                GUI.enabled = true;
                 return;
 
             case 10:
@@ -822,7 +829,11 @@ public class GUIDesign : MonoBehaviour {
                 GUI.depth = 0;
 
                 //draw screen-filling background
-                GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), Util.MakeTex(Screen.width, Screen.height, new Color(0f, 0f, 0f, 0.7f)));
+                if (modalTexture == null)
+                {
+                    modalTexture = Util.MakeTex(Screen.width, Screen.height, new Color(0f, 0f, 0f, 0.7f));
+                }
+                GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), modalTexture);
 
                 GUI.backgroundColor = new Color(0f, 1f, 0f, 1f);
                 #endregion

@@ -1484,10 +1484,10 @@ public partial class HTML
             {
                 // A p or a fills the parent's width when the parent is vertical, or when it is the
                 // parent's only child that has content. Empty innertext children are not counted.
-                // Max never sees an empty sequence, because the element itself is always among the
-                // children.
+                // An element added at run time is not among the children yet, so a parent with no
+                // counted children gives 0.
                 if (htmlElement.parent.orientation == Axis.Vertical ||
-                    htmlElement.parent.childs.Where(n => n.tagByte != 15 || (n.tagByte == 15 && n.Value != "")).Max(n => n.ZChildIndex) == 0)
+                    htmlElement.parent.childs.Where(n => n.tagByte != 15 || (n.tagByte == 15 && n.Value != "")).Select(n => n.ZChildIndex).DefaultIfEmpty().Max() == 0)
                 {
                     htmlElement.Style.fixedWidth = htmlElement.parent.Style.fixedWidth;
                     htmlElement.StyleHover.fixedWidth = htmlElement.parent.Style.fixedWidth;
@@ -2268,6 +2268,13 @@ public partial class HTML
 
                                     else
                                     {
+                                        // A flow element without a parent has nothing to align
+                                        // against, so it is skipped.
+                                        if (htmlElement.Parent == null)
+                                        {
+                                            continue;
+                                        }
+
                                         // In the flow, the offset is half the free height of the
                                         // parent. For example, parent 300 and element 100 add 100
                                         // to margin.top.
@@ -2286,6 +2293,11 @@ public partial class HTML
 
                                 else
                                 {
+                                    if (htmlElement.Parent == null)
+                                    {
+                                        continue;
+                                    }
+
                                     // For example, parent 300 and element 100 add 200 to
                                     // margin.top. An element taller than its parent gets a
                                     // negative margin here, because no Abs is applied.

@@ -856,11 +856,11 @@ public class HTMLElement
         }
 
         var parent = this;
-        // When this element holds a scroll child (tagByte 24), new children go into the first
+        // When this element holds a scroll child (tagByte 24), new children go into that scroll
         // child instead of this element.
         if (childs.Any(n => n.tagByte == 24))
         {
-            parent = childs.FirstOrDefault();
+            parent = childs.FirstOrDefault(n => n.tagByte == 24);
         }
         htmlElement.parent = parent;
         // Throws if AllElements is empty, since Max needs at least one element. Example: highest
@@ -938,9 +938,15 @@ public class HTMLElement
             case "li":
             case "td":
             case "div":
+                // An element re-added to register it keeps the innertext child it has.
+                if (htmlElement.childs.Any(n => n.tagByte == 15))
+                {
+                    break;
+                }
                 var inner = new HTMLElement();
                 inner.Tag = "innertext";
-                inner.index = HTML.Current.AllElements.Max(n => n.index) + 1;
+                // This element is not in AllElements yet, so the next index is counted from its own.
+                inner.index = htmlElement.index + 1;
                 inner.zIndex = htmlElement.ZIndex + 1;
                 // Starts at 1 when there are no children yet.
                 inner.zChildIndex = htmlElement.childs.Count > 0 ? htmlElement.childs.Max(n => n.zChildIndex) + 1 : 1;
@@ -977,7 +983,11 @@ public class HTMLElement
                 HTML.Current.draggableElements.Add(htmlElement);
             }
         }
-        HTML.Current.AllElements.Add(htmlElement);
+        // An element re-added to register it is listed once.
+        if (!HTML.Current.AllElements.Contains(htmlElement))
+        {
+            HTML.Current.AllElements.Add(htmlElement);
+        }
         // styleAux now refers to the same GUIStyle object as Style, not a copy.
         htmlElement.styleAux = htmlElement.Style;
 

@@ -519,7 +519,7 @@ internal class Util
 			hTMLElement.zIndex = htmlElement.zIndex + 1;
 			hTMLElement.Value = "";
 			hTMLElement.Text = "";
-			hTMLElement.parent = hTMLElement;
+			hTMLElement.parent = htmlElement;
 			htmlElement.childs.Add(hTMLElement);
 			HTML.Current.AllElements.Add(hTMLElement);
 		}

@@ -35,11 +35,14 @@ public class ScriptApiTests
         list.AddChild(new HTMLElement("p") { Id = "end", Text = "End" }, int.MaxValue);
         var built = new HTMLElement("div") { Id = "built" };
         built.AddChild(new HTMLElement("p") { Id = "c1", Text = "Child one" });
-        built.AddChild(new HTMLElement("p") { Id = "c2", Text = "Child two" }, int.MaxValue);
+        built.AddChild(new HTMLElement("div") { Id = "c2", Text = "Child two" }, int.MaxValue);
         list.AddChild(built, int.MaxValue);
         EngineHost.RunFrame(script);
         Assert.Equal(new[] { "Label New title", "Button Run", "Label Front", "Label Middle", "Label First", "Label ", "Label End", "Label Child one", "Label Child two", "Label ", "TextField ", "Toggle checked " }, Drawn());
         Assert.Equal(new[] { "c1", "c2", null }, built.GetChilds().Select(n => n.Id));
+        Assert.Single(script.html.AllElements, n => n.Id == "c1");
+        built.RemoveChild(built.GetChilds().Last().Index);
+        Assert.Contains(built, script.html.AllElements);
         Assert.False(EngineHost.Record[1].Enabled);
         Assert.Equal(Color.red, script.Find("go").styleAux.normal.textColor);
 
@@ -74,13 +77,22 @@ public class ScriptApiTests
     }
 
     [Fact]
-    public void AddingUnderAScrollHolderGoesIntoItsFirstChild()
+    public void AddingUnderAScrollHolderGoesIntoTheScroll()
     {
-        var script = Script.Load("<body><div id=\"holder\" style=\"height: 100px;\"><scroll id=\"s\"><div id=\"content\">c</div></scroll></div></body>");
+        var script = Script.Load("<body><div id=\"holder\" style=\"height: 100px;\"><p>P</p><scroll id=\"s\"><div id=\"content\">c</div></scroll></div></body>");
         script.Find("holder").AddChild(new HTMLElement("p") { Id = "added", Text = "Added" });
         Assert.Same(script.Find("s"), script.Find("added").Parent);
         EngineHost.RunFrame(script);
-        Assert.Equal(new[] { "ScrollView 0,0", "Label Added", "Label c", "Label " }, Drawn());
+        Assert.Equal(new[] { "Label P", "ScrollView 0,0", "Label Added", "Label c", "Label " }, Drawn());
+    }
+
+    [Fact]
+    public void AParagraphAddedToAnEmptyRowIsDrawn()
+    {
+        var script = Script.Load("<body><table><tr id=\"row\"></tr></table></body>");
+        script.Find("row").AddChild(new HTMLElement("p") { Text = "In row" });
+        EngineHost.RunFrame(script);
+        Assert.Contains("Label In row", Drawn());
     }
 
     [Fact]

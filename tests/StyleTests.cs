@@ -124,6 +124,13 @@ public class StyleRuleTests
     }
 
     [Fact]
+    public void VerticalAlignMovesAFlowElementAndSkipsTheBody()
+    {
+        var design = Pages.Load("<body style=\"vertical-align: middle;\"><div style=\"height: 300px;\"><p id=\"p\" style=\"height: 100px; vertical-align: bottom;\">t</p></div></body>");
+        Assert.Equal(200, design.Find("p").styleAux.margin.top);
+    }
+
+    [Fact]
     public void HandlersPassDownToChildrenWithTheirOwner()
     {
         var design = Pages.Load("<body><div id=\"d\" onclick=\"A\" onmouseup=\"U\"><ul id=\"u\" onmouseup=\"V\"><li id=\"l\">x</li></ul><input type=\"button\" id=\"b\" onclick=\"C\"/></div></body>");
