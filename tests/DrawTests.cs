@@ -25,7 +25,7 @@ public class DrawTests
 </body>";
 
     [Fact]
-    public void Job3_EveryTagIsDrawnWithItsKindAndRect()
+    public void EveryTagIsDrawnWithItsKindAndRect()
     {
         var design = Pages.Load(EveryTag);
         EngineHost.RunFrame(design);

@@ -6,7 +6,7 @@ using Xunit;
 public class InputTests
 {
     [Fact]
-    public void Job4_HoveredElementTakesItsHoverStyleAndCursor()
+    public void HoveredElementTakesItsHoverStyleAndCursor()
     {
         var script = Script.Load("<body><p id=\"a\">Hover</p><p id=\"b\">Plain</p></body>", "#a { cursor: url(hand.png); } #a:hover { color: red; }");
         script.Point("a");
@@ -21,7 +21,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job5_MouseCallsDownClickAndUpHandlersAndLinksLoadTheirScene()
+    public void MouseCallsDownClickAndUpHandlersAndLinksLoadTheirScene()
     {
         var script = Script.Load("<body><input type=\"button\" id=\"b\" value=\"B\" onmousedown=\"Pressed\" onclick=\"Clicked\" onmouseup=\"Released\"/><a id=\"l\" href=\"Shop\" load-method=\"load-level-async\">Shop</a></body>");
         script.Click("b");
@@ -31,7 +31,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job6_InputKeyPressesTheHoveredElementInInputManagerMode()
+    public void InputKeyPressesTheHoveredElementInInputManagerMode()
     {
         var script = Pages.Load<Script>("<body><input type=\"button\" id=\"b\" value=\"B\" input-key=\"Fire1\" onmousedown=\"Pressed\" onmouseup=\"Released\"/></body>");
         script.InputType = EInputType.InputManager;
@@ -46,7 +46,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job7_ATouchPressesClicksAndReleases()
+    public void ATouchPressesClicksAndReleases()
     {
         var script = Pages.Load<Script>("<body><input type=\"button\" id=\"b\" value=\"B\" onmousedown=\"Pressed\" onclick=\"Clicked\" onmouseup=\"Released\"/></body>");
         script.InputType = EInputType.Touch;
@@ -60,7 +60,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job8_TypingEditsFieldsUpToMaxLengthAndReportsTheChange()
+    public void TypingEditsFieldsUpToMaxLengthAndReportsTheChange()
     {
         var script = Script.Load("<body><input type=\"text\" id=\"t\" value=\"ab\" maxlength=\"4\" onvaluechanged=\"Changed\"/><input type=\"textarea\" id=\"area\" value=\"x\" onvaluechanged=\"Changed\"/></body>");
         script.Click("t");
@@ -75,7 +75,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job9_CheckboxesFlipAndOneRadioPerGroupStaysChecked()
+    public void CheckboxesFlipAndOneRadioPerGroupStaysChecked()
     {
         var script = Script.Load("<body><table><tr><td><input type=\"checkbox\" id=\"c\"/></td><td><input type=\"radio\" id=\"r1\" group=\"g\" checked=\"true\"/></td><td><input type=\"radio\" id=\"r2\" group=\"g\"/></td></tr></table></body>");
         script.Click("c");
@@ -89,7 +89,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job10_SlidersTakeTheValueUnderThePointerBetweenMinAndMax()
+    public void SlidersTakeTheValueUnderThePointerBetweenMinAndMax()
     {
         var script = Script.Load("<body><input type=\"range\" id=\"h\" min=\"10\" max=\"20\" value=\"10\" onvaluechanged=\"Changed\"/><input type=\"range\" id=\"v\" orientation=\"vertical\" min=\"0\" max=\"100\" onvaluechanged=\"Changed\"/></body>");
         var h = script.Find("h").Rect;
@@ -110,7 +110,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job11_DraggingTheBarScrollsTheContent()
+    public void DraggingTheBarScrollsTheContent()
     {
         var script = Script.Load("<body><div style=\"height: 100px;\"><scroll id=\"s\" style=\"overflow-y: scroll;\"><div id=\"long\" style=\"height: 400px;\">Long</div></scroll></div></body>");
         EngineHost.RunFrame(script);
@@ -126,7 +126,7 @@ public class InputTests
     }
 
     [Fact]
-    public void Job12_DraggableElementsAreWindowsThatThePointerDrags()
+    public void DraggableElementsAreWindowsThatThePointerDrags()
     {
         var script = Script.Load("<body><div id=\"w\" draggable=\"true\" style=\"left: 100px; top: 100px; width: 200px; height: 80px;\"><input type=\"button\" id=\"in\" value=\"In\" onclick=\"Clicked\"/></div>"
             + "<div id=\"w2\" draggable=\"true\" style=\"left: 500px; top: 100px; width: 50px; height: 50px;\"/></body>");

@@ -6,7 +6,7 @@ using Xunit;
 public class LoadTests
 {
     [Fact]
-    public void Job1_StartBuildsTheTreeWithTheDefaultSkin()
+    public void StartBuildsTheTreeWithTheDefaultSkin()
     {
         var design = Pages.Load("<body><div id=\"menu\"><p>Hello</p><input type=\"button\" id=\"go\" value=\"Go\"/></div></body>");
         Assert.NotNull(design.guiSkin);

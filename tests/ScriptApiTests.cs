@@ -19,7 +19,7 @@ public class ScriptApiTests
     }
 
     [Fact]
-    public void Job13_AScriptChangesThePageAndTheNextFrameShowsIt()
+    public void AScriptChangesThePageAndTheNextFrameShowsIt()
     {
         var script = Script.Load(Page);
         Assert.Same(script.Find("title"), script.html.FindHTMLElement("title"));

@@ -35,7 +35,7 @@ a { position: absolute; left: 40px; top: 20px; }
 ";
 
     [Fact]
-    public void Job2_StylesheetRulesLandInStyleAndStyleHover()
+    public void StylesheetRulesLandInStyleAndStyleHover()
     {
         var design = Pages.Load(Page, Css);
         var panel = design.Find("panel");
@@ -99,7 +99,7 @@ a { position: absolute; left: 40px; top: 20px; }
     }
 
     [Fact]
-    public void Job14_EachOptionRegistersItsValueWithItsSelect()
+    public void EachOptionRegistersItsValueWithItsSelect()
     {
         var design = Pages.Load(Page, Css);
         var select = (HTMLElementSelect)design.Find("pick");
