@@ -62,9 +62,9 @@ public class GUIDesign : MonoBehaviour {
     /// </summary>
     private byte align = 0;
 
-    private DateTime CLearRectTimer = DateTime.Now;
+    private DateTime ClearRectTimer = DateTime.Now;
 
-    private int AuxDraggableContainerHoverZIndex = 0;
+    private int AuxDraggableContainerHoverIndex = 0;
 
     private delegate void VoidCallback();
 
@@ -80,9 +80,9 @@ public class GUIDesign : MonoBehaviour {
         guiC = new GUIContent();
         AuxTimer = DateTime.Now;
         align = 0;
-        CLearRectTimer = DateTime.Now;
+        ClearRectTimer = DateTime.Now;
 
-        AuxDraggableContainerHoverZIndex = 0;
+        AuxDraggableContainerHoverIndex = 0;
 
         // Loading stops here without an HTML file, because the layout cannot be built.
         if (htmlFile == null)
@@ -219,9 +219,9 @@ public class GUIDesign : MonoBehaviour {
 
             // Non-draggable entries of draggableElements are drawn after the windows in ascending
             // zIndex, so the higher ones are drawn on top.
-            IEnumerable<HTMLElement> dde = html.draggableElements.Where(n => n.Draggable == false).OrderBy(n => n.zIndex);
+            IEnumerable<HTMLElement> absoluteElements = html.draggableElements.Where(n => n.Draggable == false).OrderBy(n => n.zIndex);
 
-            foreach (HTMLElement n in dde)
+            foreach (HTMLElement n in absoluteElements)
             {
                 DrawHTMLElement(n, true);
             }
@@ -1064,16 +1064,16 @@ public class GUIDesign : MonoBehaviour {
 
             // When the top element sits in a container with tagByte 28, that container's Index is
             // remembered to prefer its children.
-            AuxDraggableContainerHoverZIndex = 0;
+            AuxDraggableContainerHoverIndex = 0;
 
             if (topElement.Container != null && topElement.Container.tagByte == 28)
             {
-                AuxDraggableContainerHoverZIndex = topElement.Container.Index;
+                AuxDraggableContainerHoverIndex = topElement.Container.Index;
             }
 
             // Both branches require the maximum ZIndex, so in practice the first element at the
             // highest ZIndex is chosen.
-            HTMLElement htmlElement = aux.First(x => (x.Container != null && x.Container.Index == AuxDraggableContainerHoverZIndex && x.ZIndex == aux.Max(y => y.ZIndex)) ||
+            HTMLElement htmlElement = aux.First(x => (x.Container != null && x.Container.Index == AuxDraggableContainerHoverIndex && x.ZIndex == aux.Max(y => y.ZIndex)) ||
                 x.ZIndex == aux.Max(y => y.ZIndex));
 
             if (htmlElement != null && htmlElement.Enable == true)

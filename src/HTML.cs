@@ -795,13 +795,13 @@ public partial class HTML
     /// A "*" element passes on all of its properties. Any other element passes on only colour,
     /// cursor and the text and font settings.
     /// </summary>
-    internal List<CSSProperty> CollectInheritedStyles(HTMLElement element, InteractionState tag)
+    internal List<CSSProperty> CollectInheritedStyles(HTMLElement element, InteractionState state)
     {
         List<CSSProperty> list = new List<CSSProperty>();
 
         if (element != null)
         {
-            if (tag == InteractionState.Normal)
+            if (state == InteractionState.Normal)
             {
                 if (element.tag == "*")
                 {
@@ -834,7 +834,7 @@ public partial class HTML
                 }
             }
 
-            else if (tag == InteractionState.Hover)
+            else if (state == InteractionState.Hover)
             {
                 if (element.tag == "*")
                 {
@@ -871,7 +871,7 @@ public partial class HTML
             // inherit nothing from above.
             if (element.Parent != null)
             {
-                list.AddRange(CollectInheritedStyles(element.Parent, tag));
+                list.AddRange(CollectInheritedStyles(element.Parent, state));
             }
         }
 
@@ -1516,7 +1516,7 @@ public partial class HTML
                 {
                     // This is the same text-align mapping that is written out for the hover style
                     // below.
-                    temp.alignment = Util.AligmentPosition(cssPropertyAux.Value);
+                    temp.alignment = Util.AlignmentPosition(cssPropertyAux.Value);
                 }
 
                 htmlElement.Style = temp;
@@ -1558,7 +1558,7 @@ public partial class HTML
 
                 if (cssPropertyAuxHover != null)
                 {
-                    temp2.alignment = Util.AligmentPosition(cssPropertyAuxHover.Value);
+                    temp2.alignment = Util.AlignmentPosition(cssPropertyAuxHover.Value);
                 }
 
                 htmlElement.StyleHover = temp2;
@@ -2068,7 +2068,7 @@ public partial class HTML
                     break;
 
                 case "text-align":
-                    style.alignment = Util.AligmentPosition(value);
+                    style.alignment = Util.AlignmentPosition(value);
                     break;
 
                 case "margin":
@@ -2230,11 +2230,11 @@ public partial class HTML
     /// Elements in the normal flow instead get extra margin added to styleAux. The margins are
     /// added with +=, so calling this twice for the same style doubles the offset.
     /// </summary>
-    internal void align(HTMLElement htmlElement, GUIStyle styleAux, InteractionState tagType)
+    internal void align(HTMLElement htmlElement, GUIStyle styleAux, InteractionState state)
     {
         List<CSSProperty> attributes = new List<CSSProperty>();
 
-        if (tagType == InteractionState.Normal)
+        if (state == InteractionState.Normal)
         {
             attributes = htmlElement.attrs;
         }
@@ -2383,7 +2383,7 @@ public partial class HTML
                                             marginHover += (int)htmlElement.Width;
                                         }
 
-                                        switch (tagType)
+                                        switch (state)
                                         {
                                             case InteractionState.Normal:
                                                 styleAux.margin.left += (firstX - (margin / 2));
@@ -2445,7 +2445,7 @@ public partial class HTML
                                             marginHover += (int)htmlElement.Width;
                                         }
 
-                                        switch (tagType)
+                                        switch (state)
                                         {
                                             case InteractionState.Normal:
                                                 // For example, parent 400, a horizontal row of 100 +

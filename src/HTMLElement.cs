@@ -463,7 +463,7 @@ public class HTMLElement
             }
             else
             {
-                Util.CleaChildEvents(this, value);
+                Util.ClearChildEvents(this, value);
             }
         }
     }
@@ -482,7 +482,7 @@ public class HTMLElement
             }
             else
             {
-                Util.CleaChildEvents(this, value);
+                Util.ClearChildEvents(this, value);
             }
         }
     }
@@ -501,7 +501,7 @@ public class HTMLElement
             }
             else
             {
-                Util.CleaChildEvents(this, value);
+                Util.ClearChildEvents(this, value);
             }
         }
     }
@@ -520,7 +520,7 @@ public class HTMLElement
             }
             else
             {
-                Util.CleaChildEvents(this, value);
+                Util.ClearChildEvents(this, value);
             }
         }
     }

@@ -180,15 +180,15 @@ public class StyleSheet
 
     public string TextCSS
     {
-        get { return str; }
-        internal set { str = value; }
+        get { return textCSS; }
+        internal set { textCSS = value; }
     }
     /// <summary>
     /// 获取该css样式库包含的所的样式类资源列表
     /// </summary>
     public List<CSSClass> AllClass
     {
-        get { return ac; }
+        get { return allClass; }
     }
     #endregion
 
@@ -199,24 +199,24 @@ public class StyleSheet
     /// <returns></returns>
     private bool IsCSSComplete(string str)
     {
-        bool falg = true;
+        bool complete = true;
         int lCount = str.Count(x => x == '{');
         int rCount = str.Count(x => x == '}');
         if (lCount != rCount)
         {
-            falg = false;
+            complete = false;
         }
         int pCount = str.Count(x => x == ':');
         int sCount = str.Count(x => x == ';');
         if (pCount != sCount)
         {
-            falg = false;
+            complete = false;
         }
-        return falg;
+        return complete;
     }
 
-    private string str = "";
-    private List<CSSClass> ac = new List<CSSClass>();
+    private string textCSS = "";
+    private List<CSSClass> allClass = new List<CSSClass>();
     /// <summary>
     /// css样式库构造函数
     /// </summary>
@@ -248,7 +248,7 @@ public class StyleSheet
         if (ta == null) return;
         string str = ta.text;
         // The raw text of every file is joined with '\n' before comments are removed.
-        this.str += this.str == "" ? str : '\n' + str;
+        textCSS += textCSS == "" ? str : '\n' + str;
         str = Util.RemoveComments(str);
         str = str.Replace("\n", " ");
         str = str.Replace("\r", " ");
@@ -275,7 +275,7 @@ public class StyleSheet
                     string[] selectors = selector.Split(new char[] { ',' });
                     foreach (var j in selectors)
                     {
-                        CSSClass csscalss = new CSSClass(j.TrimEnd().TrimStart());
+                        CSSClass cssClass = new CSSClass(j.TrimEnd().TrimStart());
                         foreach (var k in attrs)
                         {
                             try
@@ -286,15 +286,15 @@ public class StyleSheet
                                     // Inside one block a later declaration of the same name
                                     // replaces the earlier one. Rules from different blocks or
                                     // files are never merged here.
-                                    csscalss.Properties.RemoveAll(n=>n.Name == property[0].TrimStart().TrimEnd());
-                                    csscalss.Properties.Add(new CSSProperty(property[0].TrimStart().TrimEnd(), property[1].TrimStart().TrimEnd()));
+                                    cssClass.Properties.RemoveAll(n=>n.Name == property[0].TrimStart().TrimEnd());
+                                    cssClass.Properties.Add(new CSSProperty(property[0].TrimStart().TrimEnd(), property[1].TrimStart().TrimEnd()));
                                 }
                             }
                             catch { }
                         }
                         // Rules are kept in source order, and duplicate selectors stay as separate
                         // entries.
-                        ac.Add(csscalss);
+                        allClass.Add(cssClass);
                     }
                 }
             }

@@ -222,7 +222,7 @@ internal class Util
 	/// Matching is case-sensitive and exact. Single words map to the middle row or center column,
 	/// and anything unlisted falls back to UpperCenter.
 	/// </summary>
-	internal static TextAnchor AligmentPosition(string value)
+	internal static TextAnchor AlignmentPosition(string value)
 	{
 		switch (value)
 		{
@@ -468,7 +468,7 @@ internal class Util
 	/// Clears inherited handlers on every descendant whose own handler for an event differs from
 	/// eventName.
 	/// </summary>
-	internal static void CleaChildEvents(HTMLElement htmlElement, string eventName)
+	internal static void ClearChildEvents(HTMLElement htmlElement, string eventName)
 	{
 		foreach (HTMLElement current in htmlElement.childs)
 		{
@@ -492,7 +492,7 @@ internal class Util
 				current.OnValueChangedChild = "";
 				current.OnValueChangedOwner = null;
 			}
-			Util.CleaChildEvents(current, eventName);
+			Util.ClearChildEvents(current, eventName);
 		}
 	}
 
