@@ -792,8 +792,8 @@ public class GUIDesign : MonoBehaviour {
 
             case 26:
             #region
-                Color f = GUI.color;
-                Color g = GUI.backgroundColor;
+                Color guiColor = GUI.color;
+                Color guiBackgroundColor = GUI.backgroundColor;
 
                 GUI.backgroundColor = Color.white;
                 GUI.color = Color.white;
@@ -813,8 +813,8 @@ public class GUIDesign : MonoBehaviour {
                     }
                 }
 
-                GUI.color = f;
-                GUI.backgroundColor = g;
+                GUI.color = guiColor;
+                GUI.backgroundColor = guiBackgroundColor;
 
                 #endregion
                 break;

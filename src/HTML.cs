@@ -100,7 +100,7 @@ public partial class HTML
         body = BuildElement(new HTMLElement(), xmlDoc.Root, 0);
 
         allElements = allElements.OrderBy(n => n.ZChildIndex).ToList();
-        List<HTMLElement> temps = new List<HTMLElement>();
+        List<HTMLElement> innerTexts = new List<HTMLElement>();
 
         // Every td, li and div that has no inner-text child gets an empty one placed after its
         // other children. This gives each of them a slot that text can be drawn into later. A
@@ -134,14 +134,14 @@ public partial class HTML
                     htmlElementSpan.Text = "";
                     htmlElementSpan.parent = htmlElement;
                     htmlElement.childs.Add(htmlElementSpan);
-                    temps.Add(htmlElementSpan);
+                    innerTexts.Add(htmlElementSpan);
                 }
             }
         }
 
-        // New holders are collected in temps and added only after the loop, so the loop only runs
-        // over elements that were there before.
-        allElements.AddRange(temps);
+        // New holders are collected in innerTexts and added only after the loop, so the loop only
+        // runs over elements that were there before.
+        allElements.AddRange(innerTexts);
 
         // Styling runs in ascending zIndex, which means parents before children. ApplyStyles reads
         // parent sizes, parent attrs and the body size.
@@ -171,7 +171,7 @@ public partial class HTML
             Util.SetEnable(htmlElement);
         }
 
-        List<HTMLElement> temp = new List<HTMLElement>();
+        List<HTMLElement> overlays = new List<HTMLElement>();
 
         // Absolutely placed elements that are not divs and not draggable are wrapped in a new
         // overlay. The overlay takes over the position, the size and the align attributes, while
@@ -224,7 +224,7 @@ public partial class HTML
                 overlayAux.attrs.AddRange(elementAux.attrs.Where(n => n.Name == "horizontal-align" || n.Name == "vertical-align"));
                 overlayAux.attrsHover.AddRange(elementAux.attrsHover.Where(n => n.Name == "horizontal-align" || n.Name == "vertical-align"));
                 overlayAux.styleAux = overlayAux.Style;
-                temp.Add(overlayAux);
+                overlays.Add(overlayAux);
                 Util.SetZIndex(elementAux, elementAux.layer + 1);
             }
 
@@ -236,7 +236,7 @@ public partial class HTML
         }
 
         // Overlays are added after the loop, because changing the list during foreach would throw.
-        allElements.AddRange(temp);
+        allElements.AddRange(overlays);
 
         // This runs deepest first, so every child is handled before its container.
         foreach (HTMLElement x in allElements.OrderByDescending(n => n.zIndex))
@@ -658,18 +658,18 @@ public partial class HTML
 
                     HTMLElement htmlElementAux = new HTMLElement();
 
-                    XAttribute varAux = xElementAux.Attribute(XName.Get("type", ""));
+                    XAttribute typeAttribute = xElementAux.Attribute(XName.Get("type", ""));
 
-                    string tag1aux = "";
+                    string type = "";
 
-                    if (varAux != null)
+                    if (typeAttribute != null)
                     {
-                        tag1aux = varAux.Value;
+                        type = typeAttribute.Value;
                     }
 
-                    if (!string.IsNullOrEmpty(tag1aux))
+                    if (!string.IsNullOrEmpty(type))
                     {
-                        switch (tag1aux.ToLower())
+                        switch (type.ToLower())
                         {
                             case "range":
                                 htmlElementAux = new HTMLElement();
@@ -1504,11 +1504,11 @@ public partial class HTML
                 htmlElement.backgroundColorHover.a = 0;
 
                 GUIStyle parentStyle = new GUIStyle(htmlElement.Parent.Style);
-                GUIStyle temp = new GUIStyle();
-                temp.font = parentStyle.font;
-                temp.fontSize = parentStyle.fontSize;
-                temp.fontStyle = parentStyle.fontStyle;
-                temp.alignment = TextAnchor.MiddleLeft;
+                GUIStyle innerStyle = new GUIStyle();
+                innerStyle.font = parentStyle.font;
+                innerStyle.fontSize = parentStyle.fontSize;
+                innerStyle.fontStyle = parentStyle.fontStyle;
+                innerStyle.alignment = TextAnchor.MiddleLeft;
 
                 CSSProperty cssPropertyAux = htmlElement.Parent.attrsAux.FirstOrDefault(n => n.Name == "text-align");
 
@@ -1516,37 +1516,37 @@ public partial class HTML
                 {
                     // This is the same text-align mapping that is written out for the hover style
                     // below.
-                    temp.alignment = Util.AlignmentPosition(cssPropertyAux.Value);
+                    innerStyle.alignment = Util.AlignmentPosition(cssPropertyAux.Value);
                 }
 
-                htmlElement.Style = temp;
+                htmlElement.Style = innerStyle;
 
                 GUIStyle parentStyleHover = new GUIStyle(htmlElement.Parent.StyleHover);
 
-                GUIStyle temp2 = new GUIStyle();
+                GUIStyle innerStyleHover = new GUIStyle();
 
-                temp2.font = parentStyleHover.font;
-                temp2.fontSize = parentStyleHover.fontSize;
-                temp2.fontStyle = parentStyleHover.fontStyle;
+                innerStyleHover.font = parentStyleHover.font;
+                innerStyleHover.fontSize = parentStyleHover.fontSize;
+                innerStyleHover.fontStyle = parentStyleHover.fontStyle;
 
-                foreach (CSSProperty css2 in htmlElement.Parent.attrs)
+                foreach (CSSProperty property in htmlElement.Parent.attrs)
                 {
-                    switch (css2.Name)
+                    switch (property.Name)
                     {
                         case "text-align":
                             {
-                                switch (css2.Value)
+                                switch (property.Value)
                                 {
                                     case "center":
-                                        temp2.alignment = TextAnchor.MiddleCenter;
+                                        innerStyleHover.alignment = TextAnchor.MiddleCenter;
                                         break;
 
                                     case "left":
-                                        temp2.alignment = TextAnchor.MiddleLeft;
+                                        innerStyleHover.alignment = TextAnchor.MiddleLeft;
                                         break;
 
                                     case "right":
-                                        temp2.alignment = TextAnchor.MiddleRight;
+                                        innerStyleHover.alignment = TextAnchor.MiddleRight;
                                         break;
                                 }
                             }
@@ -1558,10 +1558,10 @@ public partial class HTML
 
                 if (cssPropertyAuxHover != null)
                 {
-                    temp2.alignment = Util.AlignmentPosition(cssPropertyAuxHover.Value);
+                    innerStyleHover.alignment = Util.AlignmentPosition(cssPropertyAuxHover.Value);
                 }
 
-                htmlElement.StyleHover = temp2;
+                htmlElement.StyleHover = innerStyleHover;
             }
 
             // The inline style attribute goes last, so it overrides stylesheet and inherited

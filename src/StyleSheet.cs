@@ -262,11 +262,11 @@ public class StyleSheet
         {
             if (!string.IsNullOrEmpty(i) && i.Length > 0 && i.IndexOf('{') > -1)
             {
-                string str2 = i;
-                string selector = str2.Substring(0, i.IndexOf('{'));
-                str2 = str2.Remove(0, selector.Length);
-                str2 = str2.Replace("{", "").Replace("}", "");
-                string[] attrs = str2.Split(new char[] { ';' });
+                string block = i;
+                string selector = block.Substring(0, i.IndexOf('{'));
+                block = block.Remove(0, selector.Length);
+                block = block.Replace("{", "").Replace("}", "");
+                string[] attrs = block.Split(new char[] { ';' });
                 if (attrs.Any())
                 {
                     attrs = attrs.Take(attrs.Count() - 1).ToArray();

@@ -20,15 +20,15 @@ internal class Util
 	/// </summary>
 	internal static Texture2D MakeTex(int width, int height, Color col)
 	{
-		Color[] array = new Color[width * height];
-		for (int i = 0; i < array.Length; i++)
+		Color[] pixels = new Color[width * height];
+		for (int i = 0; i < pixels.Length; i++)
 		{
-			array[i] = col;
+			pixels[i] = col;
 		}
-		Texture2D texture2D = new Texture2D(width, height);
-		texture2D.SetPixels(array);
-		texture2D.Apply();
-		return texture2D;
+		Texture2D result = new Texture2D(width, height);
+		result.SetPixels(pixels);
+		result.Apply();
+		return result;
 	}
 
 	/// <summary>
@@ -44,10 +44,10 @@ internal class Util
 			{
 				pixels[i] *= col;
 			}
-			Texture2D texture2D = new Texture2D(texture.width, texture.height);
-			texture2D.SetPixels(pixels);
-			texture2D.Apply();
-			return texture2D;
+			Texture2D result = new Texture2D(texture.width, texture.height);
+			result.SetPixels(pixels);
+			result.Apply();
+			return result;
 		}
 		else
 		{
@@ -194,27 +194,27 @@ internal class Util
 			// Removes every '#', not just a leading one.
 			hexColor = hexColor.Replace("#", "");
 		}
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
+		int red = 0;
+		int green = 0;
+		int blue = 0;
 		if (hexColor.Length == 6)
 		{
-			num = int.Parse(hexColor.Substring(0, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-			num2 = int.Parse(hexColor.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-			num3 = int.Parse(hexColor.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
+			red = int.Parse(hexColor.Substring(0, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
+			green = int.Parse(hexColor.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
+			blue = int.Parse(hexColor.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
 		}
 		else if (hexColor.Length == 3)
 		{
 			// Short form repeats each digit, so "#f80" reads as ff, 88, 00.
-			num = int.Parse(hexColor[0] + string.Empty + hexColor[0], System.Globalization.NumberStyles.AllowHexSpecifier);
-			num2 = int.Parse(hexColor[1] + string.Empty + hexColor[1], System.Globalization.NumberStyles.AllowHexSpecifier);
-			num3 = int.Parse(hexColor[2] + string.Empty + hexColor[2], System.Globalization.NumberStyles.AllowHexSpecifier);
+			red = int.Parse(hexColor[0] + string.Empty + hexColor[0], System.Globalization.NumberStyles.AllowHexSpecifier);
+			green = int.Parse(hexColor[1] + string.Empty + hexColor[1], System.Globalization.NumberStyles.AllowHexSpecifier);
+			blue = int.Parse(hexColor[2] + string.Empty + hexColor[2], System.Globalization.NumberStyles.AllowHexSpecifier);
 		}
 		// Scales 0..255 to 0..1, so 0xff gives 1.0 and 0x80 about 0.502. Alpha is left at the
 		// Color default of 1.
-		float r = ((float)num) * (1f / 255f);
-		float g = ((float)num2) * (1f / 255f);
-		float b = ((float)num3) * (1f / 255f);
+		float r = ((float)red) * (1f / 255f);
+		float g = ((float)green) * (1f / 255f);
+		float b = ((float)blue) * (1f / 255f);
 		return new Color(r, g, b);
 	}
 
@@ -333,50 +333,50 @@ internal class Util
 	/// </summary>
 	internal static string RemoveComments(string text)
 	{
-		int num;
-		int num2;
+		int start;
+		int end;
 		while (text.Contains("//"))
 		{
-			num = text.IndexOf("//");
-			if (num <= -1)
+			start = text.IndexOf("//");
+			if (start <= -1)
 			{
 				break;
 			}
-			num2 = text.IndexOf("\r", num);
-			if (num2 <= -1)
+			end = text.IndexOf("\r", start);
+			if (end <= -1)
 			{
 				break;
 			}
 			// The '\r' itself is kept, so line breaks survive.
-			text = text.Remove(num, num2 - num);
+			text = text.Remove(start, end - start);
 		}
 		while (text.Contains("/*"))
 		{
-			num = text.IndexOf("/*");
-			if (num <= -1)
+			start = text.IndexOf("/*");
+			if (start <= -1)
 			{
 				break;
 			}
-			num2 = text.IndexOf("*/", num);
-			if (num2 <= -1)
+			end = text.IndexOf("*/", start);
+			if (end <= -1)
 			{
 				break;
 			}
-			text = text.Remove(num, num2 - num + 2);
+			text = text.Remove(start, end - start + 2);
 		}
 		while (text.Contains("<!--"))
 		{
-			num = text.IndexOf("<!--");
-			if (num <= -1)
+			start = text.IndexOf("<!--");
+			if (start <= -1)
 			{
 				break;
 			}
-			num2 = text.IndexOf("-->", num);
-			if (num2 <= -1)
+			end = text.IndexOf("-->", start);
+			if (end <= -1)
 			{
 				break;
 			}
-			text = text.Remove(num, num2 - num + 3);
+			text = text.Remove(start, end - start + 3);
 		}
 		return text;
 	}
@@ -502,26 +502,26 @@ internal class Util
 	/// </summary>
 	internal static void CreateInnerText(HTMLElement htmlElement)
 	{
-		HTMLElement hTMLElement = htmlElement.childs.FirstOrDefault((HTMLElement n) => n.tagByte == TAGS.INNERTEXT);
-		if (hTMLElement == null)
+		HTMLElement innerText = htmlElement.childs.FirstOrDefault((HTMLElement n) => n.tagByte == TAGS.INNERTEXT);
+		if (innerText == null)
 		{
-			hTMLElement = new HTMLElement();
-			hTMLElement.Tag = "innertext";
-			hTMLElement.Index = HTMLElement.indexMax + 1;
+			innerText = new HTMLElement();
+			innerText.Tag = "innertext";
+			innerText.Index = HTMLElement.indexMax + 1;
 			if (htmlElement.childs.Any<HTMLElement>())
 			{
-				hTMLElement.ZChildIndex = htmlElement.childs.Max((HTMLElement n) => n.ZChildIndex) + 1;
+				innerText.ZChildIndex = htmlElement.childs.Max((HTMLElement n) => n.ZChildIndex) + 1;
 			}
 			else
 			{
-				hTMLElement.ZChildIndex = 1;
+				innerText.ZChildIndex = 1;
 			}
-			hTMLElement.zIndex = htmlElement.zIndex + 1;
-			hTMLElement.Value = "";
-			hTMLElement.Text = "";
-			hTMLElement.parent = htmlElement;
-			htmlElement.childs.Add(hTMLElement);
-			HTML.Current.AllElements.Add(hTMLElement);
+			innerText.zIndex = htmlElement.zIndex + 1;
+			innerText.Value = "";
+			innerText.Text = "";
+			innerText.parent = htmlElement;
+			htmlElement.childs.Add(innerText);
+			HTML.Current.AllElements.Add(innerText);
 		}
 	}
 
@@ -576,17 +576,17 @@ internal class Util
 	/// </summary>
 	internal static Texture2D UpdateGuiSkin(Texture2D texture, Color primaryColor)
 	{
-		Texture2D texture2D = new Texture2D((int)((float)texture.width / scalingFactor), (int)((float)texture.height / scalingFactor), texture.format, false);
-		for (int i = 0; i < texture2D.width; i++)
+		Texture2D result = new Texture2D((int)((float)texture.width / scalingFactor), (int)((float)texture.height / scalingFactor), texture.format, false);
+		for (int i = 0; i < result.width; i++)
 		{
-			for (int j = 0; j < texture2D.height; j++)
+			for (int j = 0; j < result.height; j++)
 			{
 				Color pixelBilinear = texture.GetPixelBilinear((float)i * scalingFactor / (float)texture.width, (float)j * scalingFactor / (float)texture.height);
 				pixelBilinear *= primaryColor;
-				texture2D.SetPixel(i, j, pixelBilinear);
+				result.SetPixel(i, j, pixelBilinear);
 			}
 		}
-		texture2D.Apply();
-		return texture2D;
+		result.Apply();
+		return result;
 	}
 }
