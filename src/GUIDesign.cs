@@ -409,10 +409,10 @@ public class GUIDesign : MonoBehaviour {
                         if (touched.Any())
                         {
                             // A draggable element wins over depth. Otherwise the element with the
-                            // highest ZIndex among those whose tagByte is not 15 is chosen; a
-                            // tagByte 15 element can still be picked if it shares that ZIndex.
+                            // highest ZIndex among those that are not innertext is chosen; an
+                            // innertext element can still be picked if it shares that ZIndex.
                             var htmlElement = touched.First(x => x.Draggable == true || 
-                            x.ZIndex == touched.Where(n => n.tagByte != 15).Max(y => y.ZIndex));
+                            x.ZIndex == touched.Where(n => n.tagByte != TAGS.INNERTEXT).Max(y => y.ZIndex));
                             
                             if (htmlElement != null && htmlElement.Enable == true)
                             {
@@ -559,7 +559,7 @@ public class GUIDesign : MonoBehaviour {
         }
 
         switch (htmlElement.tagByte) {
-            case 1:
+            case TAGS.BODY:
                 GUILayout.BeginArea(new Rect(0, 0, Screen.width, Screen.height), htmlElement.styleAux);
                 break;
 
@@ -578,7 +578,7 @@ public class GUIDesign : MonoBehaviour {
 
                 break;
 
-            case 5:
+            case TAGS.DIV:
             case 6:
                 GUILayout.BeginVertical(htmlElement.styleAux, htmlElement.GuiOptions.ToArray());
 
@@ -658,7 +658,7 @@ public class GUIDesign : MonoBehaviour {
                 GUILayout.Button(htmlElement.Text, htmlElement.styleAux, htmlElement.GuiOptions.ToArray());
                 break;
 
-            case 15:
+            case TAGS.INNERTEXT:
                 GUILayout.Label(htmlElement.Value, htmlElement.styleAux, htmlElement.GuiOptions.ToArray());
                 break;
 
@@ -858,7 +858,7 @@ public class GUIDesign : MonoBehaviour {
         }
 
         switch (htmlElement.tagByte) {
-            case 1:
+            case TAGS.BODY:
                 GUILayout.EndArea();
 
                 // The first finished body pass moves align from 0 to 1, which starts rect
@@ -886,7 +886,7 @@ public class GUIDesign : MonoBehaviour {
                 GUILayout.EndHorizontal();
                 break;
 
-            case 5:
+            case TAGS.DIV:
                 GUILayout.EndVertical();
                 break;
 
@@ -963,7 +963,7 @@ public class GUIDesign : MonoBehaviour {
 
                     // The body takes its full-screen rect only once no other element still lacks
                     // its measured size, and only then does align advance to 2.
-                    if (!html.AllElements.Any(n => n.tagByte != 1 && n.getHW == false))
+                    if (!html.AllElements.Any(n => n.tagByte != TAGS.BODY && n.getHW == false))
                     {
                         htmlElement.Rect = new Rect(0f, 0f, Screen.width, Screen.height);
                         htmlElement.getHW = true;
@@ -1053,9 +1053,9 @@ public class GUIDesign : MonoBehaviour {
     /// </summary>
     private void SendMouseDown()
     {
-        // Only hovered elements collected by OnGUI are candidates, and tagByte 15 elements are
+        // Only hovered elements collected by OnGUI are candidates, and innertext elements are
         // left out. The y axis is flipped from screen coordinates to GUI coordinates.
-        List<HTMLElement> aux = html.spareElements.FindAll(n => n.Visible && n.Enable && n.tagByte != 15 &&
+        List<HTMLElement> aux = html.spareElements.FindAll(n => n.Visible && n.Enable && n.tagByte != TAGS.INNERTEXT &&
             n.Rect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)));
 
         if (aux.Any())

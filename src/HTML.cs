@@ -109,7 +109,7 @@ public partial class HTML
         {
             if (htmlElement.tag == "td" || htmlElement.tag == "li" || htmlElement.tag == "div")
             {
-                HTMLElement elementInnerText = htmlElement.childs.FirstOrDefault(n => n.tagByte == 15);
+                HTMLElement elementInnerText = htmlElement.childs.FirstOrDefault(n => n.tagByte == TAGS.INNERTEXT);
 
                 if (elementInnerText == null)
                 {
@@ -1029,7 +1029,7 @@ public partial class HTML
                     {
                         // At the root with tokens still left, only these tag bytes count as a
                         // match.
-                        if (elementAux.tagByte == 1 || elementAux.tagByte == 28)
+                        if (elementAux.tagByte == TAGS.BODY || elementAux.tagByte == 28)
                         {
                             return true;
                         }
@@ -1487,7 +1487,7 @@ public partial class HTML
                 // An element added at run time is not among the children yet, so a parent with no
                 // counted children gives 0.
                 if (htmlElement.parent.orientation == Axis.Vertical ||
-                    htmlElement.parent.childs.Where(n => n.tagByte != 15 || (n.tagByte == 15 && n.Value != "")).Select(n => n.ZChildIndex).DefaultIfEmpty().Max() == 0)
+                    htmlElement.parent.childs.Where(n => n.tagByte != TAGS.INNERTEXT || (n.tagByte == TAGS.INNERTEXT && n.Value != "")).Select(n => n.ZChildIndex).DefaultIfEmpty().Max() == 0)
                 {
                     htmlElement.Style.fixedWidth = htmlElement.parent.Style.fixedWidth;
                     htmlElement.StyleHover.fixedWidth = htmlElement.parent.Style.fixedWidth;

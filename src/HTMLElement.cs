@@ -206,7 +206,7 @@ public class HTMLElement
                 // Elements that arrange children get an orientation here; tags without one keep
                 // the default Axis value.
                 case "body":
-                    tagByte = 1;
+                    tagByte = TAGS.BODY;
                     orientation = Axis.Vertical;
                     break;
                 case "table":
@@ -222,7 +222,7 @@ public class HTMLElement
                     orientation = Axis.Horizontal;
                     break;
                 case "div":
-                    tagByte = 5;
+                    tagByte = TAGS.DIV;
                     orientation = Axis.Vertical;
                     break;
                 case "ul":
@@ -276,7 +276,7 @@ public class HTMLElement
                     tagByte = 24;
                     break;
                 case "innertext":
-                    tagByte = 15;
+                    tagByte = TAGS.INNERTEXT;
                     break;
                 case "select":
                     tagByte = 35;
@@ -387,9 +387,9 @@ public class HTMLElement
         set
         {
             text = value;
-            // Text is mirrored into the first innertext child (tagByte 15), which AddChild creates
-            // for li, td and div.
-            var v = childs.FirstOrDefault(n => n.tagByte == 15);
+            // Text is mirrored into the first innertext child, which AddChild creates for li, td
+            // and div.
+            var v = childs.FirstOrDefault(n => n.tagByte == TAGS.INNERTEXT);
             if (v != null) v.Value = text;
         }
     }
@@ -939,7 +939,7 @@ public class HTMLElement
             case "td":
             case "div":
                 // An element re-added to register it keeps the innertext child it has.
-                if (htmlElement.childs.Any(n => n.tagByte == 15))
+                if (htmlElement.childs.Any(n => n.tagByte == TAGS.INNERTEXT))
                 {
                     break;
                 }
@@ -1010,7 +1010,7 @@ public class HTMLElement
         // The array is sized to all children, so a trailing null slot reaches AddChild and is
         // skipped there.
         var arr = new HTMLElement[htmlElement.childs.Count];
-        htmlElement.childs.FindAll(n => n.tagByte != 15).CopyTo(arr);
+        htmlElement.childs.FindAll(n => n.tagByte != TAGS.INNERTEXT).CopyTo(arr);
         foreach (var r in arr)
         {
             htmlElement.AddChild(r);
