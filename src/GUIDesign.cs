@@ -380,12 +380,12 @@ public class GUIDesign : MonoBehaviour {
                             //Mouse Up Event
                             if (string.IsNullOrEmpty(html.activeElement.OnMouseUp) == false)
                             {
-                                SendMessage(html.activeElement.OnMouseUp, new object[] { Convert.ChangeType(html.activeElement, html.activeElement.GetType()), Input.mousePosition });
+                                SendMessage(html.activeElement.OnMouseUp, new object[] { html.activeElement, Input.mousePosition });
                                 html.activeElement = null;
                             }
                             else if (string.IsNullOrEmpty(html.activeElement.OnMouseUpChild) == false)
                             {
-                                SendMessage(html.activeElement.OnMouseUpChild, new object[] { Convert.ChangeType(html.activeElement.OnMouseUpOwner, html.activeElement.OnMouseUpOwner.GetType()), Input.mousePosition });
+                                SendMessage(html.activeElement.OnMouseUpChild, new object[] { html.activeElement.OnMouseUpOwner, Input.mousePosition });
                                 html.activeElement = null;
                             }
 
@@ -395,9 +395,7 @@ public class GUIDesign : MonoBehaviour {
                         mouseKeyDown = false;
                     }
 
-                    Touch t2 = Input.GetTouch(i);
-
-                    if (t2.phase == TouchPhase.Began)
+                    if (t.phase == TouchPhase.Began)
                     {
                         mouseKeyDown = true;
 
@@ -444,20 +442,20 @@ public class GUIDesign : MonoBehaviour {
                                 if (!string.IsNullOrEmpty(htmlElement.OnMouseDown))
                                 {
                                     html.activeElement = htmlElement;
-                                    SendMessage(htmlElement.OnMouseDown, new object[] { Convert.ChangeType(htmlElement, htmlElement.GetType()), Input.GetTouch(i).position });
+                                    SendMessage(htmlElement.OnMouseDown, new object[] { htmlElement, Input.GetTouch(i).position });
                                 }
                                 else if (!string.IsNullOrEmpty(htmlElement.OnMouseDownChild))
                                 {
                                     html.activeElement = htmlElement;
-                                    SendMessage(htmlElement.OnMouseDownChild, new object[] { Convert.ChangeType(htmlElement.OnMouseDownOwner, htmlElement.OnMouseDownOwner.GetType()), Input.GetTouch(i).position });
+                                    SendMessage(htmlElement.OnMouseDownChild, new object[] { htmlElement.OnMouseDownOwner, Input.GetTouch(i).position });
                                 }
 
                                 if (!string.IsNullOrEmpty(htmlElement.OnClick))
                                 {
-                                    SendMessage(htmlElement.OnClick, new object[] { Convert.ChangeType(htmlElement, htmlElement.GetType()), Input.GetTouch(i).position });
+                                    SendMessage(htmlElement.OnClick, new object[] { htmlElement, Input.GetTouch(i).position });
                                 } else if (!string.IsNullOrEmpty(htmlElement.OnClickChild))
                                 {
-                                    SendMessage(htmlElement.OnClickChild, new object[] { Convert.ChangeType(htmlElement.OnClickOwner, htmlElement.OnClickOwner.GetType()), Input.GetTouch(i).position });
+                                    SendMessage(htmlElement.OnClickChild, new object[] { htmlElement.OnClickOwner, Input.GetTouch(i).position });
                                 }
                                 
 
@@ -1037,12 +1035,12 @@ public class GUIDesign : MonoBehaviour {
         {
             if (string.IsNullOrEmpty(html.activeElement.OnMouseUp) == false)
             {
-                SendMessage(html.activeElement.OnMouseUp, new object[] { Convert.ChangeType(html.activeElement, html.activeElement.GetType()), Input.mousePosition });
+                SendMessage(html.activeElement.OnMouseUp, new object[] { html.activeElement, Input.mousePosition });
                 html.activeElement = null;
             }
             else if (string.IsNullOrEmpty(html.activeElement.OnMouseUpChild) == false)
             {
-                SendMessage(html.activeElement.OnMouseUpChild, new object[] { Convert.ChangeType(html.activeElement.OnMouseUpOwner, html.activeElement.OnMouseUpOwner.GetType()), Input.mousePosition });
+                SendMessage(html.activeElement.OnMouseUpChild, new object[] { html.activeElement.OnMouseUpOwner, Input.mousePosition });
                 html.activeElement = null;
             }
         }
@@ -1101,25 +1099,25 @@ public class GUIDesign : MonoBehaviour {
                 if (!string.IsNullOrEmpty(htmlElement.OnMouseDown))
                 {
                     html.activeElement = htmlElement;
-                    SendMessage(htmlElement.OnMouseDown, new object[] { Convert.ChangeType(htmlElement, htmlElement.GetType()), Input.mousePosition });
+                    SendMessage(htmlElement.OnMouseDown, new object[] { htmlElement, Input.mousePosition });
                 }
                 else if (!string.IsNullOrEmpty(htmlElement.OnMouseDownChild))
                 {
                     html.activeElement = htmlElement;
-                    SendMessage(htmlElement.OnMouseDownChild, new object[] { Convert.ChangeType(htmlElement.OnMouseDownOwner, htmlElement.OnMouseDownOwner.GetType()), Input.mousePosition });
+                    SendMessage(htmlElement.OnMouseDownChild, new object[] { htmlElement.OnMouseDownOwner, Input.mousePosition });
                 }
 
                 if (!string.IsNullOrEmpty(htmlElement.OnClick))
                 {
-                    SendMessage(htmlElement.OnClick, new object[] { Convert.ChangeType(htmlElement, htmlElement.GetType()), Input.mousePosition });
+                    SendMessage(htmlElement.OnClick, new object[] { htmlElement, Input.mousePosition });
                 }
                 else if (!string.IsNullOrEmpty(htmlElement.OnClickChild))
                 {
-                    SendMessage(htmlElement.OnClickChild, new object[] { Convert.ChangeType(htmlElement.OnClickOwner, htmlElement.OnClickOwner.GetType()), Input.mousePosition });
+                    SendMessage(htmlElement.OnClickChild, new object[] { htmlElement.OnClickOwner, Input.mousePosition });
                 }
                 else if (htmlElement.objRel != null && !string.IsNullOrEmpty(htmlElement.objRel.OnClick))
                 {
-                    SendMessage(htmlElement.objRel.OnClick, new object[] { Convert.ChangeType(htmlElement.objRel, htmlElement.objRel.GetType()), Input.mousePosition });
+                    SendMessage(htmlElement.objRel.OnClick, new object[] { htmlElement.objRel, Input.mousePosition });
                 }
 
                 if (htmlElement.objRel != null)

@@ -654,11 +654,9 @@ public partial class HTML
             {
                 try
                 {
-                    XElement xElementAux = child;
-
                     HTMLElement htmlElementAux = new HTMLElement();
 
-                    XAttribute typeAttribute = xElementAux.Attribute(XName.Get("type", ""));
+                    XAttribute typeAttribute = child.Attribute(XName.Get("type", ""));
 
                     string type = "";
 
@@ -680,7 +678,7 @@ public partial class HTML
 
                     // Children sit one level deeper. ZChildIndex records their order among the
                     // siblings.
-                    HTMLElement htmlElementChild = BuildElement(htmlElementAux, xElementAux, zindex + 1);
+                    HTMLElement htmlElementChild = BuildElement(htmlElementAux, child, zindex + 1);
                     htmlElementChild.parent = htmlElement;
                     htmlElementChild.ZChildIndex = htmlElementChildIndex;
                     htmlElementChildIndex++;
@@ -773,9 +771,7 @@ public partial class HTML
             }
         }
 
-        string htmlElementTag = htmlElement.tag.ToLower();
-
-        switch (htmlElementTag)
+        switch (htmlElement.tag.ToLower())
         {
             case "modal":
                 // A modal is detached from its parent, so it is not laid out inside it.
@@ -1347,51 +1343,47 @@ public partial class HTML
                                         case Axis.Horizontal:
                                         default:
                                             {
-                                                HTMLElement element = htmlElement;
+                                                htmlElement.Style = new GUIStyle(skin.horizontalSlider);
+                                                htmlElement.StyleHover = new GUIStyle(skin.horizontalSlider);
+                                                htmlElement.ThumbStyle = new GUIStyle(skin.horizontalSliderThumb);
 
-                                                element.Style = new GUIStyle(skin.horizontalSlider);
-                                                element.StyleHover = new GUIStyle(skin.horizontalSlider);
-                                                element.ThumbStyle = new GUIStyle(skin.horizontalSliderThumb);
-
-                                                if (element.Style.fixedWidth == 0)
+                                                if (htmlElement.Style.fixedWidth == 0)
                                                 {
-                                                    element.Style.fixedWidth = 180;
-                                                    element.StyleHover.fixedWidth = 180;
+                                                    htmlElement.Style.fixedWidth = 180;
+                                                    htmlElement.StyleHover.fixedWidth = 180;
                                                 }
 
-                                                if (element.Style.fixedHeight == 0)
+                                                if (htmlElement.Style.fixedHeight == 0)
                                                 {
-                                                    element.Style.fixedHeight = 12;
-                                                    element.StyleHover.fixedHeight = 12;
+                                                    htmlElement.Style.fixedHeight = 12;
+                                                    htmlElement.StyleHover.fixedHeight = 12;
                                                 }
 
-                                                element.Width = element.Style.fixedWidth;
-                                                element.Height = element.Style.fixedHeight;
+                                                htmlElement.Width = htmlElement.Style.fixedWidth;
+                                                htmlElement.Height = htmlElement.Style.fixedHeight;
                                             }
                                             break;
 
                                         case Axis.Vertical:
                                             {
-                                                HTMLElement element = htmlElement;
+                                                htmlElement.Style = new GUIStyle(skin.verticalSlider);
+                                                htmlElement.StyleHover = new GUIStyle(skin.verticalSlider);
+                                                htmlElement.ThumbStyle = new GUIStyle(skin.verticalSliderThumb);
 
-                                                element.Style = new GUIStyle(skin.verticalSlider);
-                                                element.StyleHover = new GUIStyle(skin.verticalSlider);
-                                                element.ThumbStyle = new GUIStyle(skin.verticalSliderThumb);
-
-                                                if (element.Style.fixedWidth == 0)
+                                                if (htmlElement.Style.fixedWidth == 0)
                                                 {
-                                                    element.Style.fixedWidth = 12;
-                                                    element.StyleHover.fixedWidth = 12;
+                                                    htmlElement.Style.fixedWidth = 12;
+                                                    htmlElement.StyleHover.fixedWidth = 12;
                                                 }
 
-                                                if (element.Style.fixedHeight == 0)
+                                                if (htmlElement.Style.fixedHeight == 0)
                                                 {
-                                                    element.Style.fixedHeight = 180;
-                                                    element.StyleHover.fixedHeight = 180;
+                                                    htmlElement.Style.fixedHeight = 180;
+                                                    htmlElement.StyleHover.fixedHeight = 180;
                                                 }
 
-                                                element.Width = element.Style.fixedWidth;
-                                                element.Height = element.Style.fixedHeight;
+                                                htmlElement.Width = htmlElement.Style.fixedWidth;
+                                                htmlElement.Height = htmlElement.Style.fixedHeight;
                                             }
                                             break;
                                     }

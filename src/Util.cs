@@ -212,9 +212,9 @@ internal class Util
 		}
 		// Scales 0..255 to 0..1, so 0xff gives 1.0 and 0x80 about 0.502. Alpha is left at the
 		// Color default of 1.
-		float r = ((float)red) * (1f / 255f);
-		float g = ((float)green) * (1f / 255f);
-		float b = ((float)blue) * (1f / 255f);
+		float r = red * (1f / 255f);
+		float g = green * (1f / 255f);
+		float b = blue * (1f / 255f);
 		return new Color(r, g, b);
 	}
 
@@ -502,15 +502,15 @@ internal class Util
 	/// </summary>
 	internal static void CreateInnerText(HTMLElement htmlElement)
 	{
-		HTMLElement innerText = htmlElement.childs.FirstOrDefault((HTMLElement n) => n.tagByte == TAGS.INNERTEXT);
+		HTMLElement innerText = htmlElement.childs.FirstOrDefault(n => n.tagByte == TAGS.INNERTEXT);
 		if (innerText == null)
 		{
 			innerText = new HTMLElement();
 			innerText.Tag = "innertext";
 			innerText.Index = HTMLElement.indexMax + 1;
-			if (htmlElement.childs.Any<HTMLElement>())
+			if (htmlElement.childs.Any())
 			{
-				innerText.ZChildIndex = htmlElement.childs.Max((HTMLElement n) => n.ZChildIndex) + 1;
+				innerText.ZChildIndex = htmlElement.childs.Max(n => n.ZChildIndex) + 1;
 			}
 			else
 			{
@@ -576,12 +576,12 @@ internal class Util
 	/// </summary>
 	internal static Texture2D UpdateGuiSkin(Texture2D texture, Color primaryColor)
 	{
-		Texture2D result = new Texture2D((int)((float)texture.width / scalingFactor), (int)((float)texture.height / scalingFactor), texture.format, false);
+		Texture2D result = new Texture2D((int)(texture.width / scalingFactor), (int)(texture.height / scalingFactor), texture.format, false);
 		for (int i = 0; i < result.width; i++)
 		{
 			for (int j = 0; j < result.height; j++)
 			{
-				Color pixelBilinear = texture.GetPixelBilinear((float)i * scalingFactor / (float)texture.width, (float)j * scalingFactor / (float)texture.height);
+				Color pixelBilinear = texture.GetPixelBilinear(i * scalingFactor / texture.width, j * scalingFactor / texture.height);
 				pixelBilinear *= primaryColor;
 				result.SetPixel(i, j, pixelBilinear);
 			}
