@@ -100,24 +100,24 @@ public class GUIDesign : MonoBehaviour {
         html = new HTML(htmlFile, css, ref guiSkin);
 
         html.inputMode = InputType;
-        html.isPressed = false;
+        html.isTouch = false;
 
-        // In Auto mode, mobile platforms use touch input and all others use the mouse. isPressed
+        // In Auto mode, mobile platforms use touch input and all others use the mouse. isTouch
         // marks touch mode for OnGUI and Update.
         if (html.inputMode == EInputType.Auto)
         {
             if(Application.platform == RuntimePlatform.Android) {
                 html.inputMode = EInputType.Touch;
-                html.isPressed = true;
+                html.isTouch = true;
             } else if(Application.platform == RuntimePlatform.IPhonePlayer) {
                 html.inputMode = EInputType.Touch;
-                html.isPressed = true;
+                html.isTouch = true;
             } else if(Application.platform == RuntimePlatform.WP8Player) {
                 html.inputMode = EInputType.Touch;
-                html.isPressed = true;
+                html.isTouch = true;
             } else if(Application.platform == RuntimePlatform.BlackBerryPlayer) {
                 html.inputMode = EInputType.Touch;
-                html.isPressed = true;
+                html.isTouch = true;
             } else {
                 html.inputMode = EInputType.Mouse;
             }
@@ -125,10 +125,10 @@ public class GUIDesign : MonoBehaviour {
             if (html.inputMode == EInputType.Touch)
             {
                 html.inputMode = EInputType.Touch;
-                html.isPressed = true;
+                html.isTouch = true;
             } else
             {
-                html.isPressed = false;
+                html.isTouch = false;
             }
         }
     }
@@ -232,18 +232,18 @@ public class GUIDesign : MonoBehaviour {
             html.updateEnable = true;
         
             // Hover is recomputed at most about every 20 ms, and only in mouse or input-button
-            // mode; in touch mode isPressed is true and this block never runs.
-            if(!html.isPressed && (DateTime.Now - OnGUIClearAuxTimer).TotalMilliseconds > 20)
+            // mode; in touch mode isTouch is true and this block never runs.
+            if(!html.isTouch && (DateTime.Now - OnGUIClearAuxTimer).TotalMilliseconds > 20)
             {
                 // Styles from the previous hover pass are reset before the new set of hovered
                 // elements is built.
-                foreach (HTMLElement n in html.spareElements)
+                foreach (HTMLElement n in html.hoveredElements)
                 {
                     n.styleAux = n.Style;
                     n.backgroundColorAux = n.BackgroundColor;
                 }
 
-                html.spareElements.Clear();
+                html.hoveredElements.Clear();
 
                 List<HTMLElement> aux = html.AllElements.FindAll(y => y.Visible == true && y.Enable == true && y.Rect.Contains(Event.current.mousePosition));
 
@@ -255,7 +255,7 @@ public class GUIDesign : MonoBehaviour {
                     // hovered element that has a Cursor is the one left set.
                     foreach (HTMLElement n in aux.OrderBy(n => n.zIndex))
                     {
-                        html.spareElements.Add(n);
+                        html.hoveredElements.Add(n);
 
                         n.styleAux = n.StyleHover;
 
@@ -306,12 +306,12 @@ public class GUIDesign : MonoBehaviour {
         }
 
         // In mouse or input-button mode, any active touch stops all handling for this frame.
-        if (!html.isPressed && Input.touchCount > 0)
+        if (!html.isTouch && Input.touchCount > 0)
         {
             return;
         }
 
-        if (!html.isPressed && html.inputMode == EInputType.Mouse)
+        if (!html.isTouch && html.inputMode == EInputType.Mouse)
         {
             // A release counts only for the button that began the press, so pressing another
             // button does not end it.
@@ -337,7 +337,7 @@ public class GUIDesign : MonoBehaviour {
             }
         }
 
-        if (!html.isPressed && html.inputMode == EInputType.InputManager)
+        if (!html.isTouch && html.inputMode == EInputType.InputManager)
         {
             // AuxStr holds the input-manager button name that began the press, and it is cleared
             // when that button is released.
@@ -363,7 +363,7 @@ public class GUIDesign : MonoBehaviour {
             }
         }
 
-        if (html.isPressed && html.inputMode == EInputType.Touch)
+        if (html.isTouch && html.inputMode == EInputType.Touch)
         {
             if (Input.touchCount > 0)
             {
@@ -1053,7 +1053,7 @@ public class GUIDesign : MonoBehaviour {
     {
         // Only hovered elements collected by OnGUI are candidates, and innertext elements are
         // left out. The y axis is flipped from screen coordinates to GUI coordinates.
-        List<HTMLElement> aux = html.spareElements.FindAll(n => n.Visible && n.Enable && n.tagByte != TAGS.INNERTEXT &&
+        List<HTMLElement> aux = html.hoveredElements.FindAll(n => n.Visible && n.Enable && n.tagByte != TAGS.INNERTEXT &&
             n.Rect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)));
 
         if (aux.Any())

@@ -20,7 +20,7 @@ public partial class HTML
     public GUISkin skin;
     internal HTMLElement hoverElement;
     internal HTMLElement activeElement;
-    internal bool isPressed;
+    internal bool isTouch;
     internal EInputType inputMode;
 
     private HTMLElement body;
@@ -31,7 +31,7 @@ public partial class HTML
 
     internal bool updateEnable;
 
-    internal List<HTMLElement> spareElements = new List<HTMLElement>();
+    internal List<HTMLElement> hoveredElements = new List<HTMLElement>();
     internal StyleSheet css;
     internal Texture2D backgroundTexture;
 
